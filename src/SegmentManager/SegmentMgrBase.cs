@@ -3,14 +3,10 @@ namespace Symelor.Kem.KemSegment.SegmentManager
     using Symelor.Kem.KemSegment.SegmentManager.SegmentHandler;
     using Symelor.Kem.KemSegment.SegmentData;
     using Symelor.Kem.KemSegment.LegicCommandCtr.LegicCmd;
-    using Symelor.Kem.KemSegment.MiscFunctions;
     using Symelor.Kem.KemSegment.SegmentData.ToggleSegment.Toggle;
-    using Symelor.Kem.KemSegment.SegmentData.KeyIdSegment.KeyId;
-    using Symelor.Kem.KemSegment.SegmentData.VersionSegment.Version;
 
     using Symelor.Kem.KemSegment.LegicCommandCtr.LegicRsp;
     using Symelor.Kem.KemSegment.LegicCommandCtr.Type;
-    using Symelor.Kem.KemSegment.LegicCommandCtr.LegicCmd.LegicSpecific;
     using Symelor.Kem.KemSegment.LegicCommandCtr.LegicAdditionals;
 
     using Symelor.Kem.KemSegment.CommunicationPort;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 
 using Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct;
-using Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFctFuncData;
 
 namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
 {
@@ -17,7 +16,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
             this.writeFrame = new OksFctWriteFrame(this);
             this.job = OksFctJob.OksFctSeg_ReadAppInfo;
             this.appInfo = new OksFctAppInfo();
-            this.crypt = Symelor.LegicPrimeWrapper.Crypt.GetInstance();
+            this.crypt = Crypt.GetInstance();
             this.avc = new LegicPrimeUid(0, 0, 0, 0);
             this.spc = new byte[3];
         }
@@ -31,7 +30,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
         #region Private fields . fixed segment part
         private OksFctJob job;
         internal OksFctAppInfo appInfo;
-        internal Symelor.LegicPrimeWrapper.Crypt crypt;
+        internal Crypt crypt;
         private LegicPrimeUid avc;
         private byte[] spc;
         private int dataAddress;

@@ -6,6 +6,8 @@ using Symelor.Kem.KemSegment.LegicCommandCtr;
 using Symelor.Kem.KemSegment.LegicCommandCtr.Type;
 using Symelor.Kem.KemSegment.SegmentManager.CommandHandler;
 using Symelor.Kem.KemSegment.SegmentData;
+using LegicRsp = Symelor.Kem.KemSegment.LegicCommandCtr.LegicRsp;
+using LegicAdditionals = Symelor.Kem.KemSegment.LegicCommandCtr.LegicAdditionals;
 
 namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
 {

@@ -19,7 +19,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
 
 		internal FctParTwinDure()
 		{
-			functType				= OksFunction.OksFctType.PARAM_TWIN_DURE;
+			functType				= OksFctType.PARAM_TWIN_DURE;
 			functionVersion			= 1;
 		}
 		

@@ -21,7 +21,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
 
 		internal FctSecSysProt()
 		{
-			functType				= OksFunction.OksFctType.SECURITY_SYS_PROT;
+			functType				= OksFctType.SECURITY_SYS_PROT;
 			functionVersion			= 1;
 			hash					= new byte[HASH_LENGTH];
 			spc						= new byte[SPC_LENGTH];
