@@ -47,6 +47,11 @@ namespace Symelor.Kem.KemSegment.SegmentManager
         /// </summary>
         protected byte maxCommandLength;
 
+        /// <summary>
+        /// Set by CancelCommunication; the running job stops before its next command.
+        /// </summary>
+        protected volatile bool cancelCommunication;
+
         #region SEGMENT_MGR_STATUS
         /// <summary>
         /// Method: Sets a time out value if the communication between PC and LEGIC device isn't or not more possible.
@@ -101,6 +106,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager
         /// </summary>
         public void CancelCommunication()
         {
+            this.cancelCommunication = true;
         }
         #endregion CONFIGURATION
     }

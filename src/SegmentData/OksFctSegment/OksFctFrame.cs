@@ -60,7 +60,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
         {
             get
             {
-                return new byte[] { };
+                return this.writeFrame.GetAppData();
             }
         }
 
