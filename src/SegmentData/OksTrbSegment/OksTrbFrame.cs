@@ -44,6 +44,11 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
 			get{return writeFrame.GetApplicationData();}
 		}
 
+		internal byte[] PointerFieldToWrite
+		{
+			get{return writeFrame.GetPointerFieldData();}
+		}
+
 		internal override void ResetReadFrame()
 		{
 			readFrame.ResetReadFrame();

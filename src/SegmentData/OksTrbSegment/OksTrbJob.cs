@@ -75,6 +75,13 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
 
         public static OksTrbJob GetJobToName(string jobName)
         {
+            foreach (OksTrbJob job in OksTrbJob.Collection)
+            {
+                if (job.Name == jobName)
+                {
+                    return job;
+                }
+            }
             return null;
         }
 

@@ -33,6 +33,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
 		internal OksTrbWriteFrame(OksTrbFrame bFrame)
 		{
 			this.trbFrame = bFrame;
+			this.ResetWriteFrame();
 		}
 
 		internal void ResetWriteFrame()
@@ -65,6 +66,16 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
 			((OksTrb.TrbEvent)tempEventAr[index]).Set(dateTime, actuatorSerial, batteryOk, eventType);
 		}
 		
+		/// <summary>
+		/// The pointer field that marks the events set with SetEvent as used.
+		/// </summary>
+		internal byte[] GetPointerFieldData()
+		{
+			ptrField.NbOfPtrNibble = (byte)trbFrame.GetAppInfo_PointerLength();
+			ptrField.SetNbOfUsedEvents(GetNumberOfUsedEvents());
+			return ptrField.GetPtrField();
+		}
+
 		internal int GetNumberOfBytesOfCreatedEvents()
 		{
 			int totalLength = 0;

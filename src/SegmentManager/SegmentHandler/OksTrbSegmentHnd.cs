@@ -323,6 +323,20 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                     this.numberOfBytesToWrite = this.writeDataAr.Length;
                     this.tempWriteStartAddress = this.oksTrbFrame.AppDataStartAddress;
                 }
+                else if (this.oksTrbFrame.Job == OksTrbJob.OksTrbSeg_WritePointerField)
+                {
+                    // The pointer field marking the events set on the frame as used.
+                    this.writeDataAr = this.oksTrbFrame.PointerFieldToWrite;
+                    this.numberOfBytesToWrite = this.writeDataAr.Length;
+                    this.tempWriteStartAddress = this.oksTrbFrame.AppDataStartAddress;
+                }
+                else if (this.oksTrbFrame.Job == OksTrbJob.OksTrbSeg_WriteAppData)
+                {
+                    // The events set on the frame go into the event slots after the pointer field.
+                    this.writeDataAr = this.oksTrbFrame.AppDataToWrite;
+                    this.numberOfBytesToWrite = this.writeDataAr.Length;
+                    this.tempWriteStartAddress = this.oksTrbFrame.AppDataStartAddress + (this.oksTrbFrame.GetAppInfo_PointerLength() + 1) / 2;
+                }
                 else
                 {
                     this.writeDataAr = new byte[0];

@@ -32,6 +32,23 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment.OksTrb
 			ptrField = field;
 		}
 
+		internal byte[] GetPtrField()
+		{
+			return ptrField;
+		}
+
+		/// <summary>
+		/// Marks the slots 0 to count - 1 as written once.
+		/// </summary>
+		internal void SetNbOfUsedEvents(int count)
+		{
+			ptrField = new byte[GetNbOfPtrByte];
+			for (int i = 0; i < count; i++)
+			{
+				ptrField[i / 8] |= (byte)(1 << (i % 8));
+			}
+		}
+
 		private bool IsBitSet(int index)
 		{
 			return (ptrField[index / 8] & (1 << (index % 8))) != 0;
