@@ -179,6 +179,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment
 		public void SetAppData_LockerNumbers(UInt32[] lockerNumbAr) { writeFrame.SetLockerNumberAr = lockerNumbAr; }
 		public void SetAppDataLockerNumbers(string[] lockerNumbAr)
 		{
+			writeFrame.SetLockerNumberAr = (lockerNumbAr == null) ? null : Array.ConvertAll(lockerNumbAr, UInt32.Parse);
 		}
 		public void SetAppData_MaintenanceInfo(UInt32 lockerNumber, byte info)
 		{
