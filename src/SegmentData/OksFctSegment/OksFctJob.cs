@@ -86,6 +86,11 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
         public static OksFctJob GetJobToName(string jobName)
         {
             OksFctJob returnJob = null;
+            foreach (OksFctJob job in Collection)
+            {
+                if (job.Name == jobName)
+                    returnJob = job;
+            }
             return returnJob;
         }
 

@@ -74,6 +74,13 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment
 
 		public static ToggleJob GetJobToName(string jobName)
 		{
+			foreach(ToggleJob job in Collection)
+			{
+				if(job.Name == jobName)
+				{
+					return job;
+				}
+			}
 			return null;
 		}
 		public static ToggleJob GetJobToOrderValue(int jobValue)
