@@ -11,7 +11,6 @@ namespace Symelor.Kem.KemSegment.Tests
         private static OksTrbFrame ReadLog(byte pointerField)
         {
             OksTrbFrame writer = new OksTrbFrame();
-            writer.ResetWriteFrame();
             for (int i = 0; i < 4; i++)
             {
                 writer.SetEvent(i, new DateTime(2026, 5, 1 + i, 12, 30, 0), new SerialNumber((uint)(100 + i)), i % 2, i + 1);
