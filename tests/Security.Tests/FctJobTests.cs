@@ -191,6 +191,25 @@ namespace Symelor.Kem.KemSegment.Tests
         }
 
         [Fact]
+        public void EachFrameKeepsItsOwnFunctions()
+        {
+            OksFctFrame write = Frame(OksFctJob.OksFctSeg_AddNewFctTo);
+            write.SetSecSysProtSpc(new byte[] { 7, 8, 9 });
+            write.SetParPinDef(new byte[] { 1, 2, 3, 4 });
+            ReadAppMem();
+            Assert.Equal(MediumCommunicationFailure.NoFailure, Run(write));
+
+            OksFctFrame read = ReadAppMem();
+            card.InField = false;
+            reader.AddCard(5, 5, 5, 5).AddSegment(FctStamp, 2 + 20)[0] = 1;
+            ReadAppMem();
+            byte[] spc = null, pin = null;
+            read.GetSecSysProtSpc(ref spc);
+            read.GetParPinDef(ref pin);
+            Assert.Equal(new byte[] { 7, 8, 9, 1, 2, 3, 4 }, spc.Concat(pin));
+        }
+
+        [Fact]
         public void ReadingWithAnotherAvcIsAWrongAvc()
         {
             WriteFunctions(OksFctJob.OksFctSeg_AddNewFctTo);

@@ -62,7 +62,9 @@ namespace Symelor.Kem.KemSegment.Tests
             Run(OksTrbJob.OksTrbSeg_WriteAppData, 2);
             Run(OksTrbJob.OksTrbSeg_WritePointerField, 2);
             Assert.Equal(0x03, segment[2]);
-            Assert.Equal(new uint[] { 500, 501 }, Chronological(Run(OksTrbJob.OksTrbSeg_ReadAppMem)));
+            OksTrbFrame read = Run(OksTrbJob.OksTrbSeg_ReadAppMem);
+            Run(OksTrbJob.OksTrbSeg_ReadAppInfo);
+            Assert.Equal(new uint[] { 500, 501 }, Chronological(read));
         }
 
         [Fact]

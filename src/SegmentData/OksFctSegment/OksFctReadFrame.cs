@@ -14,10 +14,9 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
     {
         private OksFctFrame fctFrame;
         /// <summary>
-        /// Static, so every instance shares this array and each ResetReadFrame or constructor call
-        /// replaces it for all of them.
+        /// This frame's own functions; ResetReadFrame replaces them.
         /// </summary>
-        private static OksFct.OksFunction[] oksFctAr;
+        private OksFct.OksFunction[] oksFctAr;
         private OksFct.OksFunction tempOksFct;
         private OksFctType[] havingFunction;
 

@@ -9,7 +9,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
 		/// <summary>
 		/// Write OksFunction
 		/// </summary>
-		private static OksFct.OksFunction[] oksFctAr;
+		private OksFct.OksFunction[] oksFctAr;
 
 		private OksFct.OksFunction tempOksFct;
 		

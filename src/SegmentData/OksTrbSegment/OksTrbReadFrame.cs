@@ -7,11 +7,10 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
     {
         private OksTrbFrame trbFrame;
         /// <summary>
-        /// Static, so the parsed events and pointer field are shared by every instance; parsing
-        /// through one instance replaces what the others read.
+        /// This frame's own parsed events and pointer field.
         /// </summary>
-        private static OksTraceback[] oksTrbAr;
-        private static TrbPtrField ptrField;
+        private OksTraceback[] oksTrbAr;
+        private TrbPtrField ptrField;
         private OksTraceback tempOksTrb;
         private int indexOfOldestEvent;
 

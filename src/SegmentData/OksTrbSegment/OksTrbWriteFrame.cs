@@ -17,12 +17,12 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
 		/// <summary>
 		/// Properties "zum Bearbeiten" durch <see cref="OksTrbWriteFrame"/>.
 		/// </summary>
-		private static OksTrb.OksTraceback[] oksTrbAr;
+		private OksTrb.OksTraceback[] oksTrbAr;
 
 		/// <summary>
 		/// Contains the pointer field.
 		/// </summary>
-		private static OksTrb.TrbPtrField ptrField;  
+		private OksTrb.TrbPtrField ptrField;  
 
 		/// <summary>
 		/// Korrigierte LifeEvents
@@ -38,7 +38,6 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
 
 		internal void ResetWriteFrame()
 		{
-			// These fields are static, so a reset affects every instance sharing them.
 			oksTrbAr   = null;
 			ptrField   = new OksTrb.TrbPtrField();
 		}
