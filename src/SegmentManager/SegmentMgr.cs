@@ -62,6 +62,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager
             this.segmentBaseFrame = frame;
             this.cancelCommunication = false;
             this.breakBecauseOfTimeout = false;
+            SegDataFail.CurrentFail = SegDataFail.SegmentData_NoFail;
             MediumCommunicationFailure failure = this.RunJob();
             this.failInformation = SegMgrFail.CurrentFail.FailInformationString();
             return failure;

@@ -210,6 +210,16 @@ namespace Symelor.Kem.KemSegment.Tests
         }
 
         [Fact]
+        public void AFrameReusedAfterADataFailureReadsAGoodCard()
+        {
+            OksFctFrame frame = Frame(OksFctJob.OksFctSeg_ReadAppMem);
+            segment[0] = 2;
+            Assert.Equal(MediumCommunicationFailure.UndefinedFailure, Run(frame));
+            segment[0] = 1;
+            Assert.Equal(MediumCommunicationFailure.NoFailure, Run(frame));
+        }
+
+        [Fact]
         public void ReadingWithAnotherAvcIsAWrongAvc()
         {
             WriteFunctions(OksFctJob.OksFctSeg_AddNewFctTo);
