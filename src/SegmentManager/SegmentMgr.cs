@@ -151,6 +151,10 @@ namespace Symelor.Kem.KemSegment.SegmentManager
                 return MediumCommunicationFailure.SegmentTracebackMissingPointer;
             if (fail == SegMgrFail.SegmentManager_DataFail_OksTrb_EventAndInfoMismatch)
                 return MediumCommunicationFailure.SegmentTracebackMissingEvents;
+            if (fail == SegMgrFail.SegmentManager_DataFail_OksFct_SegmentUnderchargedToWriteData
+                || fail == SegMgrFail.SegmentManager_DataFail_OksTrb_SegmentUnderchargedToWriteData
+                || fail == SegMgrFail.SegmentManager_DataFail_Tgl_SegmentUnderchargedToWriteData)
+                return MediumCommunicationFailure.SegmentUndercharged;
             // any other fail that a reader status caused
             if (fail.CommandStatusValue != 0)
                 return MediumCommunicationFailure.CommunicationResponseWithStatusFail;

@@ -220,6 +220,16 @@ namespace Symelor.Kem.KemSegment.Tests
         }
 
         [Fact]
+        public void FunctionsTooLongForTheSegmentAreSegmentUndercharged()
+        {
+            card.InField = false;
+            reader.AddCard(5, 5, 5, 5).AddSegment(FctStamp, 2 + 20)[0] = 1;
+            OksFctFrame frame = Frame(OksFctJob.OksFctSeg_AddNewFctTo);
+            frame.SetSecTwinTime(T1, T2);
+            Assert.Equal(MediumCommunicationFailure.SegmentUndercharged, Run(frame));
+        }
+
+        [Fact]
         public void ReadingWithAnotherAvcIsAWrongAvc()
         {
             WriteFunctions(OksFctJob.OksFctSeg_AddNewFctTo);
