@@ -40,9 +40,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
 		#region constructor
 
 		/// <summary>
-		/// SetNewSearchString sets the app info start to search string length plus offset, but the
-		/// next lines reset it to the offset. A fresh frame therefore starts its app info at
-		/// address 0.
+		/// A fresh frame starts its app info at the offset, address 0.
 		/// </summary>
 		protected SegmentBaseFrame(byte defaultSsc, byte[] defaultSearchCondition, int defaultAppInfoLength)
 		{
@@ -158,7 +156,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
 		}
 		public void SetNewSearchString(byte ssc, byte[] condition)
 		{
-			// A null or empty condition leaves the search string and both addresses unchanged.
+			// A null or empty condition leaves the search string unchanged.
 			if(condition != null && condition.Length != 0)
 			{
 				byte[] srgString = new byte[condition.Length + 1];
@@ -168,10 +166,6 @@ namespace Symelor.Kem.KemSegment.SegmentData
 					srgString[i] = condition[i-1];
 				}
 				searchString = srgString;
-				// Example: SSC plus 2 condition bytes gives length 3; with offset 0, app info
-				// starts at 3 and app data at 5.
-				appInfoStartAddress = SearchString.Length + offsetLength;
-				appDataStartAddress = appInfoStartAddress + appInfoLength;
 			}
 		}
 		public byte[] SearchString { get { return searchString; } }

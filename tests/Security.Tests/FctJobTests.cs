@@ -109,6 +109,7 @@ namespace Symelor.Kem.KemSegment.Tests
         public void ReadAppInfoReadsTheStructureAndLength()
         {
             OksFctFrame frame = Frame(OksFctJob.OksFctSeg_ReadAppInfo);
+            frame.SetNewSearchString(FctStamp[0], FctStamp.Skip(1).ToArray());
             Assert.Equal(MediumCommunicationFailure.NoFailure, Run(frame));
             Assert.Equal(1, frame.GetAppInfo_SegmentOrganisation());
             Assert.Equal(250, frame.ApplicationDataLength);
