@@ -49,13 +49,14 @@ namespace Symelor.Kem.KemSegment.Stubs
     public class LegicReaderStub : CommunicationPortBase
     {
         private const byte IDLE = 0x14, SEARCH_TXP = 0xB0, SELECT_TXP = 0xB1, SEARCH_SEGMENT = 0xB2,
-                           GET_TXP_INFO = 0x9A, READ = 0xC0, WRITE = 0xC1;
+                           GET_TXP_INFO = 0x9A, READ = 0xC0, WRITE = 0xC1, GET_STATUS = 0x30;
         private const byte INVALID_COMMAND = 0x20, WRONG_COMMAND = 0x23, MEDIUM_LOST = 0x40,
                            SEG_NOT_FOUND = 0x70, RECEIVE_ERROR = 0xF1, DATA_SEGM = 0x40;
 
         private readonly List<StubCard> cards = new List<StubCard>();
         private StubCard selectedCard;
         private KeyValuePair<byte[], byte[]>? selectedSegment;
+        private byte lastCommand, lastStatus;
 
         /// <summary>While true the reader does not answer.</summary>
         public bool Silent { get; set; }
@@ -67,12 +68,27 @@ namespace Symelor.Kem.KemSegment.Stubs
             return card;
         }
 
+        /// <summary>
+        /// GET_STATUS answers the status of the last other command at byte 2 and that command at
+        /// byte 4.
+        /// </summary>
         public override byte[] SendCommand(byte[] command)
         {
             if (Silent)
             {
                 return null;
             }
+            byte[] answer = Answer(command);
+            if (command[1] != GET_STATUS)
+            {
+                lastCommand = answer[1];
+                lastStatus = answer[2];
+            }
+            return answer;
+        }
+
+        private byte[] Answer(byte[] command)
+        {
             byte cmd = command[1];
             if (command[0] != command.Length - 1 || Xor(command, command.Length - 1) != command[command.Length - 1])
             {
@@ -98,6 +114,8 @@ namespace Symelor.Kem.KemSegment.Stubs
                     selectedCard = cards.FirstOrDefault(c => c.InField && c.Uid.SequenceEqual(uid));
                     selectedSegment = null;
                     return selectedCard == null ? Answer(cmd, 2, 0) : Answer(cmd, 0);
+                case GET_STATUS:
+                    return Answer(cmd, lastStatus, 0, lastCommand);
             }
             if (selectedCard == null)
             {

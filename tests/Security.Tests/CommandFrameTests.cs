@@ -3,6 +3,7 @@ using Symelor.Kem.KemSegment.LegicCommandCtr.LegicAdditionals;
 using Symelor.Kem.KemSegment.LegicCommandCtr.LegicCmd;
 using Symelor.Kem.KemSegment.LegicCommandCtr.LegicRsp;
 using Symelor.Kem.KemSegment.LegicCommandCtr.Type;
+using Symelor.Kem.KemSegment.Stubs;
 using Xunit;
 
 namespace Symelor.Kem.KemSegment.Tests
@@ -36,6 +37,17 @@ namespace Symelor.Kem.KemSegment.Tests
             CmdSelectTxp command = (CmdSelectTxp)LegicCmdFactory.NewCommand(CMD_TYPE.SELECT_TXP);
             handler.CommandSelectTxp(command, new NormUid(new byte[] { 1, 2, 3, 4 }));
             Assert.Equal(new byte[] { 8, 0xB1, 0x10, 4, 1, 2, 3, 4, 8 ^ 0xB1 ^ 0x10 ^ 4 ^ 1 ^ 2 ^ 3 ^ 4 }, command.GetCommandAsByteArray());
+        }
+
+        [Fact]
+        public void GetStatusReportsTheLastCommandAndItsStatus()
+        {
+            LegicReaderStub reader = new LegicReaderStub();
+            // GET_TXP_INFO before a card is selected
+            reader.SendCommand(LegicCmdFactory.NewCommand(CMD_TYPE.GET_TXP_INFO).GetCommandAsByteArray());
+            byte[] response = reader.SendCommand(LegicCmdFactory.NewCommand(CMD_TYPE.GET_STATUS).GetCommandAsByteArray());
+            STATUS_TYPE status = new CommandHnd().ResponseGetStatus((RspGetStatus)LegicRspFactory.NewRespons(response));
+            Assert.Equal((0x23, 0x9A), (status.StatusValue, status.CausingCmdValue));
         }
     }
 }
