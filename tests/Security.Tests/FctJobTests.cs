@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Symelor.Kem.KemSegment.SegmentData;
 using Symelor.Kem.KemSegment.SegmentData.OksFctSegment;
@@ -91,6 +92,7 @@ namespace Symelor.Kem.KemSegment.Tests
         [Fact]
         public void AddNewFctToWritesFunctionsThatReadAppMemReadsBack()
         {
+            File.Delete("OksFct Read encrypted.txt");
             WriteFunctions(OksFctJob.OksFctSeg_AddNewFctTo);
             OksFctFrame added = Frame(OksFctJob.OksFctSeg_AddNewFctTo);
             added.SetParTwinDure(TimeSpan.FromMinutes(90));
@@ -103,6 +105,7 @@ namespace Symelor.Kem.KemSegment.Tests
             frame.GetParTwinDure(ref dure);
             Assert.Equal(TimeSpan.FromMinutes(90), dure);
             Assert.Equal(new LegicPrimeUid(0x11, 0x22, 0x33, 0x44).PrimeId, frame.CurrentMedium.PrimeId);
+            Assert.False(File.Exists("OksFct Read encrypted.txt"));
         }
 
         [Fact]

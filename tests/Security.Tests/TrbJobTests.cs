@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Symelor.Kem.KemSegment.SegmentData;
 using Symelor.Kem.KemSegment.SegmentData.OksTrbSegment;
@@ -59,12 +60,14 @@ namespace Symelor.Kem.KemSegment.Tests
         [Fact]
         public void WrittenEventsAndPointerFieldAreReadInChronologicalOrder()
         {
+            File.Delete("OksTrb Read.txt");
             Run(OksTrbJob.OksTrbSeg_WriteAppData, 2);
             Run(OksTrbJob.OksTrbSeg_WritePointerField, 2);
             Assert.Equal(0x03, segment[2]);
             OksTrbFrame read = Run(OksTrbJob.OksTrbSeg_ReadAppMem);
             Run(OksTrbJob.OksTrbSeg_ReadAppInfo);
             Assert.Equal(new uint[] { 500, 501 }, Chronological(read));
+            Assert.False(File.Exists("OksTrb Read.txt"));
         }
 
         [Fact]

@@ -117,19 +117,6 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
         #region member - get -  set  -  read . AppData
         internal override void DataFromRead_AppData(byte[] dataAr)
         {
-            System.IO.StreamWriter sw = new System.IO.StreamWriter("OksFct Read encrypted.txt", true);
-            byte[] crypted = dataAr;
-            sw.WriteLine("");
-            System.DateTime date = System.DateTime.Now;
-            string strDate = date.ToString();
-            sw.WriteLine("Oks Function string encrypted");
-            sw.WriteLine("Read at: " + strDate);
-            foreach (byte cryptByte in crypted)
-            {
-                sw.Write(String.Format("0x{0:x2} ", cryptByte));
-            }
-            sw.WriteLine("");
-            sw.Close();
             this.readFrame.SetApplicationData(dataAr);
         }
         #endregion

@@ -83,17 +83,6 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
 
 		internal override void DataFromRead_AppData(byte[] dataAr)
 		{ 
-			StreamWriter sw = new StreamWriter("OksTrb Read.txt", true);
-			
-			byte[] data = dataAr;
-			sw.WriteLine("");
-			sw.WriteLine("Oks Traceback Segment:");
-			foreach(byte b in data)
-				sw.Write(String.Format("0x{0:x2} ", b));
-			sw.WriteLine("");
-			
-			sw.Close();
-			
 			readFrame.SetApplicationData(dataAr);
 		}
 		
