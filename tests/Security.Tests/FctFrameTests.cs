@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Symelor.Kem.KemSegment.SegmentData;
 using Symelor.Kem.KemSegment.SegmentData.OksFctSegment;
 using Xunit;
@@ -29,16 +30,11 @@ namespace Symelor.Kem.KemSegment.Tests
         }
 
         /// <summary>The application data as the write frame builds it, with the hash in place.</summary>
-        private static byte[] WrittenAppData(bool withHash)
+        private static byte[] WrittenAppData(bool withHash, Action<OksFctFrame> setFunctions = null)
         {
             OksFctFrame frame = NewFrame(OksFctJob.OksFctSeg_WriteAppData);
             frame.SetSecSysProtSpc(new byte[] { 7, 8, 9 });
-            frame.SetSecTwinTime(start, stop);
-            frame.SetParPinDef(new byte[] { 1, 2, 3, 4 });
-            frame.SetMutDelete(start, new[] { new LegicPrimeUid(1, 2, 3, 4), new LegicPrimeUid(5, 6, 7, 8) });
-            frame.SetMutReplace(stop, new LegicPrimeUid(9, 9, 9, 9));
-            frame.SetMutBlackVisitor(start, new[] { new BlackListMedium(new LegicPrimeUid(4, 3, 2, 1), stop) }, new[] { new LegicPrimeUid(6, 6, 6, 6) });
-            frame.SetAuthVirtual(start, stop, new[] { new LegicPrimeUid(3, 3, 3, 3) });
+            (setFunctions ?? SetFunctions)(frame);
             byte[] data = new byte[frame.ApplicationDataLength];
             frame.AppMem_DataToWrite.CopyTo(data, frame.AppMem_AddressToWrite - frame.AppDataStartAddress);
             if (withHash)
@@ -46,6 +42,16 @@ namespace Symelor.Kem.KemSegment.Tests
                 frame.HashData.CopyTo(data, frame.HashAddress - frame.AppDataStartAddress);
             }
             return data;
+        }
+
+        private static void SetFunctions(OksFctFrame frame)
+        {
+            frame.SetSecTwinTime(start, stop);
+            frame.SetParPinDef(new byte[] { 1, 2, 3, 4 });
+            frame.SetMutDelete(start, new[] { new LegicPrimeUid(1, 2, 3, 4), new LegicPrimeUid(5, 6, 7, 8) });
+            frame.SetMutReplace(stop, new LegicPrimeUid(9, 9, 9, 9));
+            frame.SetMutBlackVisitor(start, new[] { new BlackListMedium(new LegicPrimeUid(4, 3, 2, 1), stop) }, new[] { new LegicPrimeUid(6, 6, 6, 6) });
+            frame.SetAuthVirtual(start, stop, new[] { new LegicPrimeUid(3, 3, 3, 3) });
         }
 
         private static OksFctFrame ReadBack(byte[] data)
@@ -88,6 +94,25 @@ namespace Symelor.Kem.KemSegment.Tests
             Assert.Equal(new[] { start, stop }, new[] { from, to });
             Assert.True(list[0].Is(new LegicPrimeUid(3, 3, 3, 3)));
             Assert.False(frame.IsReadOksFctUsed(OksFctType.AUTH_VISITOR));
+        }
+
+        [Fact]
+        public void MutationInsertListMustFitItsCountByte()
+        {
+            LegicPrimeUid[] tooMany = Enumerable.Repeat(medium, 256).ToArray();
+            Assert.Throws<ArgumentOutOfRangeException>(() => NewFrame(OksFctJob.OksFctSeg_WriteAppData).SetMutInsert(start, avc, tooMany));
+
+            // the insert list's count byte (after the protection record, the header and 8 bytes)
+            // turned from 2 into 3 through the XOR cipher: the list is cut short
+            byte[] data = WrittenAppData(true, frame => frame.SetMutInsert(start, avc, new[] { medium, avc }));
+            data[TwinTimeRecord + 4 + 8] ^= 0x01;
+            OksFctFrame read = ReadBack(data);
+            Assert.Same(SegDataFail.SegmentData_OksFct_NotInterpretableData, SegDataFail.CurrentFail);
+            DateTime valid = DateTime.MinValue;
+            LegicPrimeUid reference = new LegicPrimeUid();
+            LegicPrimeUid[] list = null;
+            read.GetMutInsert(ref valid, ref reference, ref list);
+            Assert.Empty(list);
         }
 
         [Fact]

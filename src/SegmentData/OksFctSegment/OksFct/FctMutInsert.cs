@@ -61,8 +61,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             fctDataIndex = fctDataIndex + FctMutInsert.VALID_LENGTH;
             refUid.GetUidAsArray().CopyTo(this.functionData, fctDataIndex);
             fctDataIndex = fctDataIndex + FctMutInsert.REF_LENGTH;
-            // The count is stored in one byte, so more than 255 entries wrap; 256 entries would be
-            // written as 0 while all the UIDs still follow.
+            // The count is stored in one byte; Set takes at most 255 entries.
             this.functionData[fctDataIndex] = (byte)this.insListCount;
             fctDataIndex++;
             insListArr.CopyTo(this.functionData, fctDataIndex);
@@ -71,7 +70,8 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
 
         /// <summary>
         /// Takes copies of the reference and the list. A null reference becomes a default UID, and
-        /// a null list becomes empty, giving a function length of 9.
+        /// a null list becomes empty, giving a function length of 9. A list of more than 255 UIDs
+        /// does not fit the count byte and is refused.
         /// </summary>
         internal void Set(DateTime validDate, LegicPrimeUid mediumReferenz, LegicPrimeUid[] mediumInsertList)
         {
@@ -85,6 +85,10 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             if (mediumInsertList == null)
             {
                 mediumInsertList = new LegicPrimeUid[0];
+            }
+            if (mediumInsertList.Length > byte.MaxValue)
+            {
+                throw new ArgumentOutOfRangeException("mediumInsertList");
             }
             this.insListCount = mediumInsertList.Length;
             this.insList = new LegicPrimeUid[this.insListCount];
@@ -110,7 +114,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
              */
             int fctDataStartIndex = 0x00000000;
             // Each section returns early when the data is too short, which leaves the fields from
-            // that section onward unchanged from before.
+            // that section onward unchanged from before; a list cut short is emptied with its count.
             if (IsStartIndAndLengthFail(fctDataStartIndex, FctMutInsert.VALID_LENGTH)) { return; }
             byte[] byteTimeArr = new byte[FctMutInsert.VALID_LENGTH];
             for (int i = 0; i < FctMutInsert.VALID_LENGTH; i++)
@@ -150,7 +154,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             /**************************************
              * Section: INSERTLIST
              */
-            if (IsStartIndAndLengthFail(fctDataStartIndex, this.insListLength)) { return; }
+            if (IsStartIndAndLengthFail(fctDataStartIndex, this.insListLength)) { this.Set(this.valid, this.refUid, null); return; }
             this.insList = new LegicPrimeUid[this.insListCount];
             for (int i = 0; i < this.insListCount; i++)
             {
