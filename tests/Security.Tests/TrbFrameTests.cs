@@ -36,6 +36,16 @@ namespace Symelor.Kem.KemSegment.Tests
         }
 
         [Fact]
+        public void AResetWriteFrameWritesOnlyTheEventsSetAfterIt()
+        {
+            OksTrbFrame frame = new OksTrbFrame();
+            frame.SetEvent(1, new DateTime(2026, 5, 1), new SerialNumber(100), 1, 1);
+            frame.ResetWriteFrame();
+            frame.SetEvent(0, new DateTime(2026, 5, 2), new SerialNumber(101), 1, 1);
+            Assert.Equal(8, frame.AppDataToWrite.Length);
+        }
+
+        [Fact]
         public void EventsAndPointerFieldReadBackBeforeTheWrap()
         {
             OksTrbFrame frame = ReadLog(0x03);

@@ -71,6 +71,15 @@ namespace Symelor.Kem.KemSegment.Tests
         }
 
         [Fact]
+        public void WritingAnEmptyLogLeavesTheCardAsItWas()
+        {
+            Run(OksTrbJob.OksTrbSeg_WriteAppData);
+            Run(OksTrbJob.OksTrbSeg_WritePointerField);
+            Assert.Equal(new byte[] { 1, 1 }, segment.Take(2));
+            Assert.All(segment.Skip(2), b => Assert.Equal(0, b));
+        }
+
+        [Fact]
         public void AfterTheLogWrappedTheOldestEventComesFirst()
         {
             Run(OksTrbJob.OksTrbSeg_WriteAppData, 4);

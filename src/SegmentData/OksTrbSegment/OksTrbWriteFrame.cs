@@ -40,6 +40,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
 		{
 			oksTrbAr   = null;
 			ptrField   = new OksTrb.TrbPtrField();
+			tempEventAr = null;
 		}
 
 		internal void SetEvent(int index, DateTime dateTime, SerialNumber actuatorSerial, int batteryOk, int eventType)
@@ -91,7 +92,11 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
 
 		internal int GetNumberOfUsedEvents()
 		{
-			// Throws if no event has been set yet, because the list is created lazily in SetEvent.
+			// No event set yet: the list is created lazily in SetEvent.
+			if (tempEventAr == null)
+			{
+				return 0;
+			}
 			return tempEventAr.Count;
 		}
 
@@ -115,7 +120,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
 		internal byte[] GetApplicationData()
 		{
 			// Man muß von der temEventAr ArrayList den ganzen Kram in <see cref="OksTrbWriteFrame.OksTrb.OksTraceback"/> Array-Format Speichern.
-			int quantity = tempEventAr.Count;
+			int quantity = GetNumberOfUsedEvents();
 			
 			// OksTrbWriteFrame.OksTrb.OksTraceback ist ein Array, daher eine for-Schleife für das Füllen.
 			oksTrbAr = new OksTrb.OksTraceback[quantity];
