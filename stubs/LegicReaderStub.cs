@@ -26,7 +26,8 @@ namespace Symelor.Kem.KemSegment.Stubs
         public bool InField { get; set; }
 
         /// <summary>
-        /// Adds a segment: its stamp (SSC and search condition), then dataLength bytes of data.
+        /// Adds a segment: its stamp (SSC and search condition), then dataLength bytes of data. The
+        /// data array returned starts at the address of the stamp's length.
         /// </summary>
         public byte[] AddSegment(byte[] stamp, int dataLength)
         {
@@ -140,25 +141,31 @@ namespace Symelor.Kem.KemSegment.Stubs
             {
                 return Answer(cmd, WRONG_COMMAND, 0);
             }
+            // Addresses count from the SSC: the stamp, then the data. The stamp is not written.
+            byte[] stamp = selectedSegment.Value.Key;
             byte[] data = selectedSegment.Value.Value;
             switch (cmd)
             {
                 case GET_TXP_INFO:
                     // S_INFO: total length (segment from the SSC on, plus 5), two bytes, segment type
-                    int total = selectedSegment.Value.Key.Length + data.Length + 5;
+                    int total = stamp.Length + data.Length + 5;
                     return Answer(cmd, 0, 5, (byte)(total >> 8), (byte)total, 0, 0, DATA_SEGM);
                 case READ:
                     int readAddress = (command[6] << 8) + command[7];
                     int count = command[8];
-                    if (readAddress + count > data.Length)
+                    if (readAddress + count > stamp.Length + data.Length)
                     {
                         return Answer(cmd, 2, 0);
                     }
-                    return Answer(cmd, 0, new[] { (byte)count }.Concat(data.Skip(readAddress).Take(count)).ToArray());
+                    return Answer(cmd, 0, new[] { (byte)count }.Concat(stamp.Concat(data).Skip(readAddress).Take(count)).ToArray());
                 case WRITE:
-                    int writeAddress = (command[5] << 8) + command[6];
+                    int writeAddress = (command[5] << 8) + command[6] - stamp.Length;
                     int length = command[7];
-                    if (writeAddress + length > data.Length)
+                    if (length == 0)
+                    {
+                        return Answer(cmd, 0);
+                    }
+                    if (writeAddress < 0 || writeAddress + length > data.Length)
                     {
                         return Answer(cmd, 1, 0);
                     }

@@ -40,7 +40,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
 		#region constructor
 
 		/// <summary>
-		/// A fresh frame starts its app info at the offset, address 0.
+		/// A fresh frame starts its app info right after the search string, at offset 0.
 		/// </summary>
 		protected SegmentBaseFrame(byte defaultSsc, byte[] defaultSearchCondition, int defaultAppInfoLength)
 		{
@@ -51,7 +51,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
 			SetNewSearchString(defaultSsc, defaultSearchCondition);
 			System.Diagnostics.Debug.Assert(offsetLength == 0);
 
-			appInfoStartAddress = offsetLength;
+			appInfoStartAddress = SearchString.Length + offsetLength;
 
 			appInfoLength = defaultAppInfoLength;
 			appDataStartAddress = appInfoStartAddress + appInfoLength;
@@ -74,12 +74,13 @@ namespace Symelor.Kem.KemSegment.SegmentData
 		public int OffsetToAppMemory
 		{
 			get { return offsetLength;}
-			// Setting the offset moves both start addresses and ignores the search string length.
-			// Example: offset 10 with app info length 2 puts app info at 10 and app data at 12.
+			// Setting the offset moves both start addresses behind the search string. Example: a
+			// search string of 3 bytes, offset 10 and app info length 2 put app info at 13 and app
+			// data at 15.
 			private set
 			{
 				offsetLength = value;
-				appInfoStartAddress = offsetLength;
+				appInfoStartAddress = SearchString.Length + offsetLength;
 				appDataStartAddress = appInfoStartAddress + appInfoLength;
 			}
 		}
@@ -156,7 +157,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
 		}
 		public void SetNewSearchString(byte ssc, byte[] condition)
 		{
-			// A null or empty condition leaves the search string unchanged.
+			// A null or empty condition leaves the search string and both addresses unchanged.
 			if(condition != null && condition.Length != 0)
 			{
 				byte[] srgString = new byte[condition.Length + 1];
@@ -166,6 +167,8 @@ namespace Symelor.Kem.KemSegment.SegmentData
 					srgString[i] = condition[i-1];
 				}
 				searchString = srgString;
+				// The app info follows the search string, so both addresses move with its length.
+				OffsetToAppMemory = offsetLength;
 			}
 		}
 		public byte[] SearchString { get { return searchString; } }

@@ -119,6 +119,21 @@ namespace Symelor.Kem.KemSegment.Tests
         }
 
         [Fact]
+        public void AnOffsetAndANewSearchStringPutTheAppInfoThatFarBehindTheSearchString()
+        {
+            byte[] stamp = { 6, 0x65, 0x01, 0x07 };
+            card.InField = false;
+            byte[] shifted = reader.AddCard(5, 5, 5, 5).AddSegment(stamp, 2 + 2);
+            shifted[2] = 1;
+            shifted[3] = 0x42;
+            OksFctFrame frame = Frame(OksFctJob.OksFctSeg_ReadAppInfo);
+            frame.SetOffsetAppMemory(2);
+            frame.SetNewSearchString(stamp[0], stamp.Skip(1).ToArray());
+            Assert.Equal(MediumCommunicationFailure.NoFailure, Run(frame));
+            Assert.Equal((1, 0x42), (frame.GetAppInfo_SegmentOrganisation(), frame.GetAppInfo_ApplicationMemoryStructure()));
+        }
+
+        [Fact]
         public void WriteAppDataReplacesTheFunctionsOnTheCard()
         {
             WriteFunctions(OksFctJob.OksFctSeg_AddNewFctTo);
@@ -251,11 +266,11 @@ namespace Symelor.Kem.KemSegment.Tests
 
             List<string> lines = manager.GetAsciFile(frame);
             Assert.Equal("CTXP 44332211", lines[0]);
-            Assert.Equal("WRD 0006 00000000", lines[1]);
+            Assert.Equal("WRD 0009 00000000", lines[1]);
             foreach (string line in lines.Skip(2))
             {
                 string[] parts = line.Split(' ');
-                int address = Convert.ToInt32(parts[1], 16);
+                int address = Convert.ToInt32(parts[1], 16) - FctStamp.Length;
                 Assert.Equal(parts[2], Convert.ToHexString(segment, address, parts[2].Length / 2));
             }
             Assert.Equal(4, lines.Count);
