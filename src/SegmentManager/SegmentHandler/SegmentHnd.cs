@@ -870,13 +870,10 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
             if (SegDataFail.CurrentFail != SegDataFail.SegmentData_NoFail)
             {
                 // The data-layer comment is carried over only when there is a data fail. With no
-                // fail, the manager fail keeps its own comment.
+                // fail, the manager fail keeps its own comment and the sequence goes on.
                 SegMgrFail.CurrentFail.RedefineComment = SegDataFail.CurrentFail.Comment;
+                this.SetLocalBehavior();
             }
-
-            // This runs even when there is no fail. No_SegMgrFail is not the lost-connection code,
-            // so the state becomes CancelCommunication.
-            this.SetLocalBehavior();
         }
 
 
