@@ -142,8 +142,10 @@ namespace Symelor.Kem.KemSegment.Tests
         }
 
         [Fact]
-        public void JobsAreFoundByTheirName()
+        public void JobsAreFoundByTheirNameOrOrderValue()
         {
+            Assert.True(ToggleJob.GetJobToOrderValue(ToggleJob.Length) == null);
+            Assert.True(ToggleJob.GetJobToOrderValue(1) == ToggleJob.ToggleSeg_ReadAppMem && ToggleJob.ToggleSeg_ReadAppMem != null);
             Assert.Same(ToggleJob.ToggleSeg_WriteNewAppInfo, ToggleJob.GetJobToName("Write a new Application Information"));
             Assert.Same(OksTrbJob.OksTrbSeg_WritePointerField, OksTrbJob.GetJobToName("Write new Pointer Field"));
             Assert.Same(OksFctJob.OksFctSeg_RemoveFct, OksFctJob.GetJobToName("Remove a Function"));

@@ -99,6 +99,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment
 
 		public static bool operator == (ToggleJob a, ToggleJob b)
 		{
+			if(ReferenceEquals(a, null) || ReferenceEquals(b, null)) { return ReferenceEquals(a, b); }
 			if(a.orderValue == b.orderValue)
 			{
 				return true;
@@ -110,6 +111,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment
 		}
 		public static bool operator != (ToggleJob a, ToggleJob b)
 		{
+			if(ReferenceEquals(a, null) || ReferenceEquals(b, null)) { return !ReferenceEquals(a, b); }
 			if(a.orderValue == b.orderValue)
 			{
 				return false;
