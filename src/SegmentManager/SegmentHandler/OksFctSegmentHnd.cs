@@ -384,9 +384,8 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                     this.tempWriteStartAddress = 0;
                 }
 
-                // A payload shorter than maxDataBytesPerWrite goes out in one command. One of
-                // exactly that size takes the chunked path.
-                if (this.numberOfBytesToWrite < this.maxDataBytesPerWrite)
+                // A payload of up to maxDataBytesPerWrite goes out in one command.
+                if (this.numberOfBytesToWrite <= this.maxDataBytesPerWrite)
                 {
                     this.tempWriteByteToWrite = this.numberOfBytesToWrite;
                     this.tempWriteDataAr = new byte [this.tempWriteByteToWrite];

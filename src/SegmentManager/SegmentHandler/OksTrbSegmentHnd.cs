@@ -345,7 +345,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                 }
 
                 // The command can be executed in the same turn because no additional calculation is necessary
-                if (this.numberOfBytesToWrite < this.maxDataBytesPerWrite)
+                if (this.numberOfBytesToWrite <= this.maxDataBytesPerWrite)
                 {
                     this.tempWriteByteToWrite = this.numberOfBytesToWrite;
                     this.tempWriteDataAr = new byte[this.tempWriteByteToWrite];

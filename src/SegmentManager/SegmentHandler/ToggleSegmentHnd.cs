@@ -336,10 +336,9 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                     tempWriteStartAddress = 0;
                 }
 
-                // Strictly less than the maximum fits in one command. Exactly maxDataBytesPerWrite
-                // takes the chunked path, with one full chunk then an empty one; e.g. with a
-                // maximum of 16 and 40 bytes: 16, 16, 8.
-                if (numberOfBytesToWrite < maxDataBytesPerWrite)
+                // Up to the maximum fits in one command; more goes in chunks, e.g. with a maximum of
+                // 16 and 40 bytes: 16, 16, 8.
+                if (numberOfBytesToWrite <= maxDataBytesPerWrite)
                 {
                     tempWriteByteToWrite = numberOfBytesToWrite;
                     tempWriteDataAr = new byte[tempWriteByteToWrite];
