@@ -28,8 +28,8 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.Type
         /// <param name="caus">The byte which is given by the Legic©-transponder</param>
         internal STATUS_TYPE(Byte stat, Byte caus)
         {
-            // Only stat 0x00 is Ok; stat 0x01..0x1F is decoded per causing command, 0x20..0x7F and
-            // 0xF0..0xFF by stat alone, and 0x80..0xEF leaves name and comment null.
+            // Only stat 0x00 is Ok; stat 0x01..0x1F is decoded per causing command, 0x20..0x7F, 0xE0
+            // and 0xF0..0xFF by stat alone, and the rest of 0x80..0xEF leaves name and comment null.
             tpStatVal = stat;
             tpCausVal = caus;
 
@@ -176,7 +176,7 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.Type
             }
 
             //=== STATUS CODE ===//
-            if (tpStatVal >= 0x20 && tpStatVal <= 0x7F)
+            if ((tpStatVal >= 0x20 && tpStatVal <= 0x7F) || tpStatVal == 0xE0)
             {
                 switch (tpStatVal)
                 {

@@ -37,7 +37,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
 		
 		private void SetParameter(byte[] val)
 		{
-		    if (val.Length != CRYPT_CODE_LENGTH)
+		    if (val.Length != cryptCode.Length)
 		        cryptCode = new byte[val.Length];
 			val.CopyTo(cryptCode, 0);
 		}

@@ -83,7 +83,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
                 {
                     return;
                 }
-                if (index < dataAr.Length)
+                if (index <= dataAr.Length)
                 {
                     // The data must hold at least the whole pointer field, otherwise a mismatch
                     // failure is set and nothing is parsed.

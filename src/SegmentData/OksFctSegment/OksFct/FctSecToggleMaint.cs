@@ -83,6 +83,8 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             {
                 this.maintenance &= unchecked((byte)(~CLOSE));
             }
+            this.opener = opener;
+            this.closer = closer;
         }
 
         /// <summary>
@@ -104,7 +106,11 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
         {
             int start = 0; // start index
 
-            // Only the first byte is decoded, and no length check is done before reading it.
+            // Only the first byte is decoded.
+            if (IsStartIndAndLengthFail(start, TOGGLE_LENGTH))
+            {
+                return; // Message is set in method IsStartIndAndLengthFail.
+            }
             this.maintenance = functionData[start];
             this.opener = false;
             if ((maintenance & OPEN) == OPEN)
