@@ -95,7 +95,7 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.LegicCmd
 			}
 			else
 			{
-				writeStrLng		= (byte)0;
+				writeStrLng		= 0;
 				writeStr		= null;
 			}
 		}

@@ -28,7 +28,7 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.LegicRsp
 		
 		internal override Symelor.Kem.KemSegment.LegicCommandCtr.Type.STATUS_TYPE GetStatus
 		{
-			get	{return new Symelor.Kem.KemSegment.LegicCommandCtr.Type.STATUS_TYPE((byte)0x00, (byte)0x00);}
+			get	{return new Symelor.Kem.KemSegment.LegicCommandCtr.Type.STATUS_TYPE(0x00, 0x00);}
 		}
 	}
 }

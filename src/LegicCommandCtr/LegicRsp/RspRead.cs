@@ -29,7 +29,7 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.LegicRsp
         {
             // Reply layout: byte 2 is the status, byte 3 the data length and the data starts at
             // byte 4. A length byte beyond the stream makes the copy throw.
-            byte[] arrReadData = new byte[(int)this.stream[3]];
+            byte[] arrReadData = new byte[this.stream[3]];
 
             for (int i = 0; i < arrReadData.Length; i++)
             {

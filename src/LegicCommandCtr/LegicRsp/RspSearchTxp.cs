@@ -21,7 +21,7 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.LegicRsp
 			stream 			= streamResp;
 			rspType			= cmdType;
 			
-			if(streamResp[2] == (byte)0x00)
+			if(streamResp[2] == 0x00)
 			{
 				CollError	= false;
 			}

@@ -45,9 +45,9 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.Type
 		
 		
 /// ----- internal: ------------------------------
-		public static INFO_TYPE TXP_INFO	= new INFO_TYPE((byte)0x01, "TXP_INFO",	"Transponder Information");
-		public static INFO_TYPE FS_INFO		= new INFO_TYPE((byte)0x02, "FS_INFO ",	"Dateisystem Information");
-		public static INFO_TYPE S_INFO		= new INFO_TYPE((byte)0x03, "S_INFO  ",	"Segment Information");
+		public static INFO_TYPE TXP_INFO	= new INFO_TYPE(0x01, "TXP_INFO",	"Transponder Information");
+		public static INFO_TYPE FS_INFO		= new INFO_TYPE(0x02, "FS_INFO ",	"Dateisystem Information");
+		public static INFO_TYPE S_INFO		= new INFO_TYPE(0x03, "S_INFO  ",	"Segment Information");
 		
 		
 		

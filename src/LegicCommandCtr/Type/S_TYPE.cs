@@ -45,14 +45,14 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.Type
 		
 		
 		// ----- internal: ------------------------------
-		internal static S_TYPE TYP_UNDEF	= new S_TYPE((byte)0x00, "TYP_UNDEF", "beliebieger Typ    ");
-		internal static S_TYPE GAM			= new S_TYPE((byte)0x01, "GAM      ", "GAM                ");
-		internal static S_TYPE SAM			= new S_TYPE((byte)0x02, "SAM      ", "SAM                ");
-		internal static S_TYPE IAM			= new S_TYPE((byte)0x03, "IAM      ", "IAM                ");
-		internal static S_TYPE XAM_1		= new S_TYPE((byte)0x04, "XAM_1    ", "XAM_1              ");
+		internal static S_TYPE TYP_UNDEF	= new S_TYPE(0x00, "TYP_UNDEF", "beliebieger Typ    ");
+		internal static S_TYPE GAM			= new S_TYPE(0x01, "GAM      ", "GAM                ");
+		internal static S_TYPE SAM			= new S_TYPE(0x02, "SAM      ", "SAM                ");
+		internal static S_TYPE IAM			= new S_TYPE(0x03, "IAM      ", "IAM                ");
+		internal static S_TYPE XAM_1		= new S_TYPE(0x04, "XAM_1    ", "XAM_1              ");
 		
-		internal static S_TYPE DATA_SEGM	= new S_TYPE((byte)0x40, "DATA_SEGM", "Daten Segment      ");
-		internal static S_TYPE TEMP_SEGM	= new S_TYPE((byte)0x60, "TEMP_SEGM", "Temporäres Segment ");
+		internal static S_TYPE DATA_SEGM	= new S_TYPE(0x40, "DATA_SEGM", "Daten Segment      ");
+		internal static S_TYPE TEMP_SEGM	= new S_TYPE(0x60, "TEMP_SEGM", "Temporäres Segment ");
 
 				
 		private static S_TYPE[] GetAllTypes()

@@ -51,7 +51,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
         /// <param name="stop">DateTime when the black listed medium has to be stopped</param>
         public void GetBlackMember(ref LegicPrimeUid legId, ref DateTime stop)
         {
-            legId.CopyFrom((LegicPrimeUid)this);
+            legId.CopyFrom(this);
             stop = this.datetime;
         }
         /// <summary>
@@ -78,7 +78,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
         /// <returns>the LegicPrimeId of this BlackListMedium</returns>
         public LegicPrimeUid GetLegicPrimeId()
         {
-            return new LegicPrimeUid((LegicPrimeUid)this);
+            return new LegicPrimeUid(this);
         }
         /// <summary>
         /// This method returns a copy of this BlackListMedium
@@ -88,7 +88,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
         {
             // Copies both the UID and the date, so later changes to either object do not affect
             // the other.
-            return new BlackListMedium((LegicPrimeUid)this, this.datetime);
+            return new BlackListMedium(this, this.datetime);
         }
         #endregion methods
     }

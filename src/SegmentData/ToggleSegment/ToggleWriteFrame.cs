@@ -41,8 +41,8 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment
 			{
 				byte[] dataAr = new byte[tglFrame.appInfo.AppData_LengthAppData];
 				GetLockerNumbersData().CopyTo(dataAr, 0);
-				GetMaintenanceInfoData().CopyTo(dataAr, (int)tglFrame.appInfo.AppData_LengthNumbers);
-				GetAuxiliaryFunctionData().CopyTo(dataAr, (int)(tglFrame.appInfo.AppData_LengthNumbers + tglFrame.appInfo.AppData_LengthMaintInfo));
+				GetMaintenanceInfoData().CopyTo(dataAr, tglFrame.appInfo.AppData_LengthNumbers);
+				GetAuxiliaryFunctionData().CopyTo(dataAr, tglFrame.appInfo.AppData_LengthNumbers + tglFrame.appInfo.AppData_LengthMaintInfo);
 				return dataAr;
 			}
 			else

@@ -76,7 +76,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
 
 		internal void Get(ref TimeSpan minutes5Dure)
 		{
-			minutes5Dure	= new TimeSpan(0, (int)(dure*5), 0);
+			minutes5Dure	= new TimeSpan(0, dure*5, 0);
 		}
 		
 		internal void Get(ref int minutesDure)

@@ -40,7 +40,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment.Toggle
 
         internal LockerNumber(UInt32 numb)
         {
-            NumberInt32 = (UInt32)numb;
+            NumberInt32 = numb;
         }
 
         internal LockerNumber(LockerNumber numb)
