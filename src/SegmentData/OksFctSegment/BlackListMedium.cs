@@ -84,7 +84,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
         /// This method returns a copy of this BlackListMedium
         /// </summary>
         /// <returns>a copy of this BlackListMedium</returns>
-        public BlackListMedium Copy()
+        public new BlackListMedium Copy()
         {
             // Copies both the UID and the date, so later changes to either object do not affect
             // the other.

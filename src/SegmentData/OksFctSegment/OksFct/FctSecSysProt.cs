@@ -81,7 +81,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
 			}
 		}
 
-		internal static new int GetFunctionOffsetToHash()
+		internal static int GetFunctionOffsetToHash()
 		{
 			return OksFunction.HeaderLength;
 		}
@@ -91,7 +91,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
 			return HASH_LENGTH;
 		}
 		
-		internal static new int GetFunctionOffsetToSpc()
+		internal static int GetFunctionOffsetToSpc()
 		{
 			return OksFunction.HeaderLength + HASH_LENGTH;
 		}
@@ -159,7 +159,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
 			return FUNCTIONDATA_LENGTH;
 		}
 
-		internal static new int Length
+		internal static int Length
 		{
 			get{return FUNCTIONDATA_LENGTH;}
 		}
