@@ -225,8 +225,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
             get
             {
                 int offset = OksFct.FctSecSysProt.GetFunctionOffsetToHash();
-                int ret = (this.AppDataStartAddress + offset);
-                return ret;
+                return this.AppDataStartAddress + offset;
             }
         }
         internal int HashLength

@@ -319,12 +319,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
 		/// </summary>
 		internal byte[] GetApplicationData(byte appMemVersion, byte appMemStruct)
 		{
-
-			int numBytes = 0;
-
-			byte[] byteAr = new byte[numBytes];
-
-			return byteAr;
+			return new byte[0];
 		}
 
 		/// <summary>

@@ -116,8 +116,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                         this.cmdHnd.CommandSelectTxp (command, normUidForSelect);
 
                         // save the new current medium
-                        LegicPrimeUid cmedium = new LegicPrimeUid (normUidForSelect.GetNormUid ());
-                        this.oksFctFrame.CurrentMedium = cmedium;
+                        this.oksFctFrame.CurrentMedium = new LegicPrimeUid (normUidForSelect.GetNormUid ());
                         // Marks the select as done. The next read call sees cmdComplete and resets
                         // its own read state.
                         this.cmdComplete = true; // new uid only on first select

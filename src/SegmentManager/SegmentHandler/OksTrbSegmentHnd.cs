@@ -101,8 +101,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                     {
                         this.cmdHnd.CommandSelectTxp(command, uid);
 
-                        LegicPrimeUid newMedium = new LegicPrimeUid(uid.GetNormUid());
-                        this.oksTrbFrame.CurrentMedium = newMedium;
+                        this.oksTrbFrame.CurrentMedium = new LegicPrimeUid(uid.GetNormUid());
 
                         // Response: NoMedium
                         this.cmdComplete = true;

@@ -481,8 +481,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                         tempFirstUidFromList = foundMedia[0];
                         
                         // Für die anderen Operation muß die CurrUid gesetzt werden.
-                        LegicPrimeUid tempFoundLegicPrime = new LegicPrimeUid(tempFirstUidFromList.GetNormUid());
-                        segBaseFrame.CurrentMedium = tempFoundLegicPrime;
+                        segBaseFrame.CurrentMedium = new LegicPrimeUid(tempFirstUidFromList.GetNormUid());
                     }
                 }
             }

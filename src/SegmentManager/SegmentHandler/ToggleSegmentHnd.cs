@@ -107,10 +107,8 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                         /* WARNING::: In this toggle segment there are NO SELFTEST/ no telegram to select physical UID included
                          * so the chosen medium becomes the "currentmedium"
                          */
-                        LegicPrimeUid generatedLegicPrimeUid = new LegicPrimeUid(normUidOfTxpMemberToSelect.GetNormUid()) ;
-
                         // determine who have you chosen
-                        toggleFrame.CurrentMedium = generatedLegicPrimeUid;
+                        toggleFrame.CurrentMedium = new LegicPrimeUid(normUidOfTxpMemberToSelect.GetNormUid());
                         // Marks the select step finished so the next Prepare call starts its own
                         // command fresh.
                         cmdComplete = true;

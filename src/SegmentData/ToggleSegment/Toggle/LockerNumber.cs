@@ -133,11 +133,9 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment.Toggle
 
         internal virtual Byte[] GetByteAr()
         {
-            Byte[] resultAr;
             // Returns a new array, so changes to it do not touch this number.
             Byte[] ar = { number[0], number[1], number[2], number[3] };
-            resultAr = ar;
-            return resultAr;
+            return ar;
         }
 
         /// <summary>
