@@ -19,7 +19,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
         /// <summary>
         /// Returns the numbers 4. This is the constant length of a legic prime UID
         /// </summary>
-        public static int LengthUid { get { return 4; } }
+        public static int LengthUid { get { return LENGTH_UID; } }
         /// <summary>
         /// Returns the numbers 4. This is the constant length of a legic prime UID
         /// </summary>
@@ -73,7 +73,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
         /// <param name="uidAr">byte array of length 4</param>
         public LegicPrimeUid(byte[] uidAr)
         {
-            if (uidAr != null && uidAr.Length == 4)
+            if (uidAr != null && uidAr.Length == LENGTH_UID)
             {
                 primeUid[0] = uidAr[0];
                 primeUid[1] = uidAr[1];
@@ -176,7 +176,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
         }
         public byte[] GetUidAsArray()
         {
-            byte[] uidAr = new byte[4];
+            byte[] uidAr = new byte[LENGTH_UID];
             uidAr[0] = primeUid[0];
             uidAr[1] = primeUid[1];
             uidAr[2] = primeUid[2];
@@ -221,7 +221,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
         }
         public void CopyFrom(byte[] uidAr)
         {
-            if (uidAr != null && uidAr.Length == 4)
+            if (uidAr != null && uidAr.Length == LENGTH_UID)
             {
                 primeUid[0] = uidAr[0];
                 primeUid[1] = uidAr[1];

@@ -75,7 +75,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
         {
             // Arrays of any other length are not truncated or padded. They give the invalid
             // default instead.
-            if (numbAr != null && numbAr.Length == 4)
+            if (numbAr != null && numbAr.Length == LENGTH_NUMBER)
             {
                 this.number[0] = numbAr[0];
                 this.number[1] = numbAr[1];
@@ -232,7 +232,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
 
         public virtual byte[] GetByteAr()
         {
-            byte[] retNumb = new byte[4];
+            byte[] retNumb = new byte[LENGTH_NUMBER];
 
             retNumb[0] = this.number[0];
             retNumb[1] = this.number[1];
@@ -290,7 +290,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
 
         public void CopyFrom(byte[] numbAr)
         {
-            if (numbAr != null && numbAr.Length == 4)
+            if (numbAr != null && numbAr.Length == LENGTH_NUMBER)
             {
                 this.number[0] = numbAr[0];
                 this.number[1] = numbAr[1];

@@ -1,4 +1,5 @@
 using System;
+using Symelor.Kem.KemSegment.LegicCommandCtr.Type;
 
 
 namespace Symelor.Kem.KemSegment.SegmentManager
@@ -219,7 +220,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager
 				// In the 1-31 range the causing command picks the branch, and the status only
 				// picks the sub-case inside it. Status 1 means different fails for 176, 177, 178,
 				// 192 and 193.
-				if         ( statType.CausingCmdValue == 176 )
+				if         ( statType.CausingCmdValue == CMD_TYPE.SEARCH_TXP.TypeValue )
 				{//search txp
 					// Status 1 for search txp is mapped to Collision. Any other status from 1 to
 					// 31 for this command becomes the general SearchTxp record.
@@ -240,7 +241,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager
 						return SegmentManager_CommandFail_Command_SearchTxp;  
 					}
 				}
-				else if    ( statType.CausingCmdValue == 177 )
+				else if    ( statType.CausingCmdValue == CMD_TYPE.SELECT_TXP.TypeValue )
 				{//select txp
 					// For select txp, statuses 1 and 3 both count as bad medium, 2 is not found,
 					// and the rest fall back to the general SelectTxp record.
@@ -269,7 +270,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager
 						return SegmentManager_CommandFail_Command_SelectTxp;   
 					}
 				}
-				else if ( statType.CausingCmdValue == 178 )
+				else if ( statType.CausingCmdValue == CMD_TYPE.SEARCH_SEGMENT.TypeValue )
 				{//serach segment
 					// For search segment only status 1 is singled out, as read rights. Other
 					// statuses give the general SearchSegment record.
@@ -290,7 +291,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager
 						return SegmentManager_CommandFail_Command_SearchSegment;   
 					}
 				}
-				else if ( statType.CausingCmdValue == 154 )
+				else if ( statType.CausingCmdValue == CMD_TYPE.GET_TXP_INFO.TypeValue )
 				{
 					// For get txp info every status in 1-31 maps to the same record, with no
 					// sub-cases.
@@ -300,7 +301,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager
 					SegmentManager_CommandFail_Command_GetTxpInfo.cmdFailName  = statType.TypeName;
 					return SegmentManager_CommandFail_Command_GetTxpInfo;   
 				}
-				else if ( statType.CausingCmdValue == 192 )
+				else if ( statType.CausingCmdValue == CMD_TYPE.READ.TypeValue )
 				{//read from token
 					// For read, status 1 is the CRC check fail and 2 is the address fail. The
 					// remaining statuses go to the general Read record.
@@ -329,7 +330,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager
 						return SegmentManager_CommandFail_Command_Read;   
 					}
 				}
-				else if ( statType.CausingCmdValue == 193 )
+				else if ( statType.CausingCmdValue == CMD_TYPE.WRITE.TypeValue )
 				{//write to token
 					// For write, only status 1 is the address fail. Every other status goes to the
 					// general Write record.

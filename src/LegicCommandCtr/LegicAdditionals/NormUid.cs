@@ -7,7 +7,7 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.LegicAdditionals
     public class NormUid
     {
         #region members/variables
-        protected byte[] normUid = new byte[4];
+        protected byte[] normUid = new byte[LENGTH];
         #endregion members/variables
         #region attributes
         const int LENGTH = 4;
@@ -41,7 +41,7 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.LegicAdditionals
         }
         public NormUid(byte[] uid)
         {
-            if (uid != null && uid.Length == 4)
+            if (uid != null && uid.Length == LENGTH)
             {
                 normUid[0] = uid[0];
                 normUid[1] = uid[1];
@@ -156,7 +156,7 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.LegicAdditionals
         }
         public byte[] GetNormUid()
         {
-            byte[] uidAr = new byte[4];
+            byte[] uidAr = new byte[LENGTH];
             uidAr[0] = this.normUid[0];
             uidAr[1] = this.normUid[1];
             uidAr[2] = this.normUid[2];
@@ -179,7 +179,7 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.LegicAdditionals
         /// </summary>
         public bool Is(byte[] uidAr)
         {
-            if (uidAr != null && uidAr.Length == 4)
+            if (uidAr != null && uidAr.Length == LENGTH)
             {
                 if ((this.normUid[0] == uidAr[0]) &&
                     (this.normUid[1] == uidAr[1]) &&

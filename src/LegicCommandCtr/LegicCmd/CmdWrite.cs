@@ -55,15 +55,15 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.LegicCmd
 				dataAr				= new byte[i+1];
 				dataAr[0]			= (byte)i;
 				dataAr[1]			= cmdBytes[1];
-				dataAr[2]			= crcType;
-				dataAr[3]			= (byte)((65280&crcAddr)/256);
-				dataAr[4]			= (byte)(255&crcAddr);
-				dataAr[5]			= (byte)((65280&startAddr)/256);
-				dataAr[6]			= (byte)(255&startAddr);
-				dataAr[7]			= writeStrLng;
+				dataAr[IND_CRC_TYPE]	= crcType;
+				dataAr[IND_CRCA_HIG]	= (byte)((65280&crcAddr)/256);
+				dataAr[IND_CRCA_LOW]	= (byte)(255&crcAddr);
+				dataAr[IND_ADDR_HIG]	= (byte)((65280&startAddr)/256);
+				dataAr[IND_ADDR_LOW]	= (byte)(255&startAddr);
+				dataAr[IND_WRITE_LNG]	= writeStrLng;
 				
 				// write
-				dataAr				= ArrayHnd.InsertCopyFromCount(dataAr, 8, writeStr, 0, writeStrLng);
+				dataAr				= ArrayHnd.InsertCopyFromCount(dataAr, IND_WRITE_STR, writeStr, 0, writeStrLng);
 			}
 			else
 			{

@@ -104,10 +104,10 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
 
                         #region read events
 
-                        // The size check assumes 8 bytes per event; the copy loop below reads
-                        // GetEventLength() bytes each, so the two must agree or the loop can run
-                        // past the data.
-                        if (dataAr.Length < (index + (ptrField.GetNbOfEvents*8)))
+                        // The size check assumes LengthEvent bytes per event; the copy loop below
+                        // reads GetEventLength() bytes each, so the two must agree or the loop can
+                        // run past the data.
+                        if (dataAr.Length < (index + (ptrField.GetNbOfEvents*TrbEvent.LengthEvent)))
                         {
                             SegDataFail.CurrentFail = SegDataFail.SegmentData_OksTrb_EventAndInfoMismatch;
                         }

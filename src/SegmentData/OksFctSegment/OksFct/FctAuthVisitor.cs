@@ -140,7 +140,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
                 stopByteAr[counter] = functionData[index + counter];
             }
             stopDT = ByteTimeStampToDateTime(stopByteAr);
-            index = index + START_LENGTH;
+            index = index + STOPP_LENGTH;
 
             // crc
             if (IsStartIndAndLengthFail(index, CRC_LENGTH) == true)
@@ -153,7 +153,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
 
 
             // length of actlist
-            if (IsStartIndAndLengthFail(index, 1) == true)
+            if (IsStartIndAndLengthFail(index, LIST_LENGTH_LENGTH) == true)
             {
                 // fail value already set
                 return;

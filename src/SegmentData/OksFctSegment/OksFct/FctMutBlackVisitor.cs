@@ -136,9 +136,9 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             {
                 return; // Message is set in method IsStartIndAndLengthFail.
             }
-            dummy = new byte[4];
+            dummy = new byte[VALID_LENGTH];
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < VALID_LENGTH; i++)
             {
                 dummy[i] = functionData[start + i];
             }
@@ -195,7 +195,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             System.DateTime dat;
             // The buffer is reused for every entry, so ByteTimeStampToDateTime must not keep a
             // reference to it.
-            byte[] dummy2 = new byte[4];
+            byte[] dummy2 = new byte[VALID_LENGTH];
             for (int i = 0; i < this.blkListCount; i++)
             {
                 pId = new LegicPrimeUid(functionData[start + i * single2],
@@ -203,7 +203,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
                                         functionData[start + i * single2 + 2],
                                         functionData[start + i * single2 + 3]);
 
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < VALID_LENGTH; j++)
                 {
                     dummy2[j] = functionData[start + i * single2 + LegicPrimeUid.LengthUid + j];
                 }

@@ -101,8 +101,8 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             {
                 return; // Message is set in method IsStartIndAndLengthFail.
             }
-            dummy = new byte[4];
-            for (int i = 0; i < 4; i++)
+            dummy = new byte[VALID_LENGTH];
+            for (int i = 0; i < VALID_LENGTH; i++)
             {
                 dummy[i] = functionData[start + i];
             }

@@ -13,7 +13,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
         private const int START_LENGTH = 4;
         private const int STOPP_LENGTH = 4;
         private const int CRC_LENGTH = 1;
-        private const int FUNCTIONDATA_LENGTH = 4 + 4 + 1;
+        private const int FUNCTIONDATA_LENGTH = START_LENGTH + STOPP_LENGTH + CRC_LENGTH;
 
         protected DateTime startDT;
         protected DateTime stopDT;
@@ -96,8 +96,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
                     stopByteAr[counter] = functionData[index + counter];
                 }
                 stopDT = ByteTimeStampToDateTime(stopByteAr);
-                // STOPP_LENGTH equals START_LENGTH, so this advances past the stop stamp.
-                index = index + START_LENGTH;
+                index = index + STOPP_LENGTH;
 
                 // crc
                 if (IsStartIndAndLengthFail(index, CRC_LENGTH) == true)

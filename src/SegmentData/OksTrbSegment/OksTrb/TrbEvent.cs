@@ -66,7 +66,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment.OksTrb
 		{
 			int i			= 0;
 			serieNb			= new SerialNumber(eventData[i], eventData[i+1], eventData[i+2], eventData[i+3]);
-			i				= i + 4;
+			i				= i + ACTNR_LENGTH;
 			
 			byte[] dt		= new byte[4];
 			for(int j=0; j<4; j++)

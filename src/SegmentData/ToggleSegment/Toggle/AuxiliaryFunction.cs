@@ -76,7 +76,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment.Toggle
 
 		internal byte[] GetByteAr()
 		{
-			byte[] aux = new byte[1]; 
+			byte[] aux = new byte[LENGTH_FCT]; 
 			aux[0] =  auxFct;
 			return aux;
 		}
