@@ -175,9 +175,9 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr
             }
             // The command gets its own copy, so later changes to the caller's array do not reach
             // it.
-            Byte[] tempRef_searchString = new Byte[searchString.Length];
-            searchString.CopyTo(tempRef_searchString, 0);
-            command.SetSearchString(tempRef_searchString);
+            Byte[] searchStringCopy = new Byte[searchString.Length];
+            searchString.CopyTo(searchStringCopy, 0);
+            command.SetSearchString(searchStringCopy);
         }
 
         public STATUS_TYPE ResponseSearchSegment(RspSearchSegment response)
@@ -263,9 +263,9 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr
                 throw new ArgumentOutOfRangeException("writeAr");
             }
             // The command gets its own copy of the data, so the caller may reuse its array.
-            Byte[] tempRef_writeAr = new Byte[writeAr.Length];
-            writeAr.CopyTo(tempRef_writeAr, 0);
-            command.SetWriteString(tempRef_writeAr);
+            Byte[] writeArCopy = new Byte[writeAr.Length];
+            writeAr.CopyTo(writeArCopy, 0);
+            command.SetWriteString(writeArCopy);
         }
 
         public STATUS_TYPE ResponseWrite(RspWrite response)

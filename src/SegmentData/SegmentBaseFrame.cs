@@ -9,7 +9,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
 		#region private members
 		private byte[] searchString;
 		private LegicPrimeUid requiredMediumId;
-		private bool mediumRepuired;
+		private bool mediumRequired;
 		private LegicPrimeUid currentMediumId;
 		private int segLengthFromSscOn;
 		private int appMemoryLength;
@@ -46,7 +46,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
 		{
 			currentMediumId = new LegicPrimeUid();
 			requiredMediumId = new LegicPrimeUid();
-			System.Diagnostics.Debug.Assert(!mediumRepuired);
+			System.Diagnostics.Debug.Assert(!mediumRequired);
 
 			SetNewSearchString(defaultSsc, defaultSearchCondition);
 			System.Diagnostics.Debug.Assert(offsetLength == 0);
@@ -87,8 +87,8 @@ namespace Symelor.Kem.KemSegment.SegmentData
 
 
 		// RequiredMediumUid
-		// mediumRepuired
-		public bool IsMediumRequired { get { return mediumRepuired; } }
+		// mediumRequired
+		public bool IsMediumRequired { get { return mediumRequired; } }
 		public void SetRequiredMediumUid(LegicPrimeUid legicPrimeUid)
 		{
 			RequiredMediumUid = legicPrimeUid;
@@ -101,7 +101,7 @@ namespace Symelor.Kem.KemSegment.SegmentData
 				// A null value is ignored, so once a medium is required it stays required.
 				if(value != null)
 				{
-					mediumRepuired = true;
+					mediumRequired = true;
 					requiredMediumId = value;
 				}
 			}

@@ -361,28 +361,28 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment
 		{
 			// Opens in append mode, relative to the current working directory, so entries
 			// accumulate across runs.
-			StreamWriter streamWriter1 = new StreamWriter("OksFct Write decrypted.txt", true);   
+			StreamWriter streamWriter = new StreamWriter("OksFct Write decrypted.txt", true);   
 		  
-			streamWriter1.Write(string.Format("{0} bytes", stream.Length));
-			streamWriter1.WriteLine("");
-			streamWriter1.Close();		
+			streamWriter.Write(string.Format("{0} bytes", stream.Length));
+			streamWriter.WriteLine("");
+			streamWriter.Close();		
 		} 
 		
 			
 		private void NewSegmentWrite()
 		{
-			StreamWriter streamWriter1 = new StreamWriter("OksFct Write decrypted.txt", true);   
-			streamWriter1.WriteLine("");
+			StreamWriter streamWriter = new StreamWriter("OksFct Write decrypted.txt", true);   
+			streamWriter.WriteLine("");
 		  
 			// Die Basis-Parameter
-			DateTime date1 = DateTime.Now;
+			DateTime date = DateTime.Now;
 			// Uses local time in the current culture's format, so the log text varies by machine
 			// settings.
-			string dateString = date1.ToString();
+			string dateString = date.ToString();
 			
-			streamWriter1.WriteLine("Oks Functions before encrypting:");
-			streamWriter1.WriteLine("Write at: " + dateString);
-			streamWriter1.Close();		
+			streamWriter.WriteLine("Oks Functions before encrypting:");
+			streamWriter.WriteLine("Write at: " + dateString);
+			streamWriter.Close();		
 		}
 			
 		

@@ -61,14 +61,14 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksTrbSegment
         {
             get
             {
-                OksTrbJob[] collcetion = new OksTrbJob[OksTrbJob.Length];
-                collcetion[0] = OksTrbJob.OksTrbSeg_ReadAppInfo;
-                collcetion[1] = OksTrbJob.OksTrbSeg_ReadAppMem;
-                collcetion[2] = OksTrbJob.OksTrbSeg_WriteAppData;
-                collcetion[3] = OksTrbJob.OksTrbSeg_ResetAppData;
-                collcetion[4] = OksTrbJob.OksTrbSeg_ResetPointerField;
-                collcetion[5] = OksTrbJob.OksTrbSeg_WritePointerField;
-                return collcetion;
+                OksTrbJob[] collection = new OksTrbJob[OksTrbJob.Length];
+                collection[0] = OksTrbJob.OksTrbSeg_ReadAppInfo;
+                collection[1] = OksTrbJob.OksTrbSeg_ReadAppMem;
+                collection[2] = OksTrbJob.OksTrbSeg_WriteAppData;
+                collection[3] = OksTrbJob.OksTrbSeg_ResetAppData;
+                collection[4] = OksTrbJob.OksTrbSeg_ResetPointerField;
+                collection[5] = OksTrbJob.OksTrbSeg_WritePointerField;
+                return collection;
             }
         }
 

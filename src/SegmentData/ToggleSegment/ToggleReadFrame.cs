@@ -8,7 +8,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment
         /// </summary>
         private ToggleFrame tglFrame;
         private Toggle.LockerNumber[] lockerNumberAr;
-        private Toggle.MaintenanceInfo maintenaceInfo;
+        private Toggle.MaintenanceInfo maintenanceInfo;
         private Toggle.AuxiliaryFunction auxiliaryFunction;
 
         internal ToggleReadFrame(ToggleFrame toggleFrame)
@@ -21,7 +21,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment
         internal void ResetReadFrame()
         {
             lockerNumberAr = null;
-            maintenaceInfo = null;
+            maintenanceInfo = null;
             auxiliaryFunction = null;
         }
         /// <summary>
@@ -74,7 +74,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment
                                                                  dataAr[startAddr + 1],
                                                                  dataAr[startAddr + 2],
                                                                  dataAr[startAddr + 3]);
-                maintenaceInfo = new Toggle.MaintenanceInfo(nr, dataAr[startAddr + Toggle.LockerNumber.LengthNumber]);
+                maintenanceInfo = new Toggle.MaintenanceInfo(nr, dataAr[startAddr + Toggle.LockerNumber.LengthNumber]);
                 startAddr += Toggle.MaintenanceInfo.LengthMaintenanceInfo;
             }
 
@@ -139,12 +139,12 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment
         /// <param name="info">returns the maintenanceInfo as byte</param>
         internal void MaintenanceInformation(ref uint lockerNumber, ref byte info)
         {
-            lockerNumber = maintenaceInfo.NumberInt32;
-            info = maintenaceInfo.MaintenanceInfoByte;
+            lockerNumber = maintenanceInfo.NumberInt32;
+            info = maintenanceInfo.MaintenanceInfoByte;
         }
         internal void MaintenanceInformation(ref string lockerNumber, ref bool batLow, ref bool clockLost)
         {
-            maintenaceInfo.GetMaintenanceInfo(ref lockerNumber, ref batLow, ref clockLost);
+            maintenanceInfo.GetMaintenanceInfo(ref lockerNumber, ref batLow, ref clockLost);
         }
         /// <summary>
         /// Get the maintenanceInfo byte out of the segment
@@ -152,7 +152,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.ToggleSegment
         /// <returns>maintenance info in byte format</returns>
         internal byte MaintenaceInformationByte()
         {
-            return maintenaceInfo.MaintenanceInfoByte;
+            return maintenanceInfo.MaintenanceInfoByte;
         }
         /// <summary>
         /// This method returns the auxiliary function data.

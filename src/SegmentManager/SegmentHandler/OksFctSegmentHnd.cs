@@ -101,9 +101,9 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                 {
                     int txpCountMember = txpMembers.Count;
 
-                    for (int cnt1 = 0; cnt1 < txpCountMember; cnt1++)
+                    for (int index = 0; index < txpCountMember; index++)
                     {
-                        if (txpMembers [cnt1].Is (oksFctFrame.RequiredMediumUid.GetUidAsArray()))
+                        if (txpMembers [index].Is (oksFctFrame.RequiredMediumUid.GetUidAsArray()))
                         {
                             normUidForSelect = new NormUid (oksFctFrame.RequiredMediumUid.GetUidAsArray());
                             break;
@@ -388,9 +388,9 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                 {
                     this.tempWriteByteToWrite = this.numberOfBytesToWrite;
                     this.tempWriteDataAr = new byte [this.tempWriteByteToWrite];
-                    int cnt2; for (cnt2 = 0; cnt2 < this.tempWriteByteToWrite; cnt2++)
+                    int index; for (index = 0; index < this.tempWriteByteToWrite; index++)
                     {
-                        this.tempWriteDataAr [cnt2] = this.writeDataAr [cnt2];
+                        this.tempWriteDataAr [index] = this.writeDataAr [index];
                     }
 
 
@@ -408,9 +408,9 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                 {
                     this.tempWriteByteToWrite = this.maxDataBytesPerWrite;
                     this.tempWriteDataAr = new byte [this.tempWriteByteToWrite];
-                    int cnt2; for (cnt2 = 0; cnt2 < this.tempWriteByteToWrite; cnt2++)
+                    int index; for (index = 0; index < this.tempWriteByteToWrite; index++)
                     {
-                        this.tempWriteDataAr [cnt2] = this.writeDataAr [cnt2];
+                        this.tempWriteDataAr [index] = this.writeDataAr [index];
                     }
 
                     // The rest still includes this first chunk. The next call subtracts it before
@@ -437,18 +437,18 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                     {
                         this.tempWriteByteToWrite = this.maxDataBytesPerWrite;
                         this.tempWriteDataAr = new byte [this.tempWriteByteToWrite];
-                        int cnt2; for (cnt2 = 0; cnt2 < this.tempWriteByteToWrite; cnt2++)
+                        int index; for (index = 0; index < this.tempWriteByteToWrite; index++)
                         {
-                            this.tempWriteDataAr [cnt2] = this.writeDataAr [this.tempWriteDataArIndex + cnt2];
+                            this.tempWriteDataAr [index] = this.writeDataAr [this.tempWriteDataArIndex + index];
                         }
                     }
                     else
                     {
                         this.tempWriteByteToWrite = this.tempWriteRestOfBytesToWrite;
                         this.tempWriteDataAr = new byte [this.tempWriteByteToWrite];
-                        int cnt2; for (cnt2 = 0; cnt2 < this.tempWriteByteToWrite; cnt2++)
+                        int index; for (index = 0; index < this.tempWriteByteToWrite; index++)
                         {
-                            this.tempWriteDataAr [cnt2] = this.writeDataAr [this.tempWriteDataArIndex + cnt2];
+                            this.tempWriteDataAr [index] = this.writeDataAr [this.tempWriteDataArIndex + index];
                         }
 
                         if (oksFctFrame.Job == OksFctJob.OksFctSeg_WriteSecSysProt

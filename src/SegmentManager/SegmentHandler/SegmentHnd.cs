@@ -19,7 +19,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
         /// Fixed per-command overhead. It is subtracted from MaxBytesPerCommand to give the data
         /// room per write.
         /// </summary>
-        protected const int cmdWriteFixLenght = 10;
+        protected const int cmdWriteFixLength = 10;
         /// <summary>
         /// The smallest value MaxBytesPerCommand accepts.
         /// </summary>
@@ -136,7 +136,7 @@ namespace Symelor.Kem.KemSegment.SegmentManager.SegmentHandler
                         // Example: 100 gives 94 data bytes per read (6 bytes of response overhead)
                         // and 90 per write (10 bytes of command overhead).
                         maxDataBytesPerRead = maxBytesPerCommand - rspReadFixLength;
-                        maxDataBytesPerWrite = maxBytesPerCommand - cmdWriteFixLenght;
+                        maxDataBytesPerWrite = maxBytesPerCommand - cmdWriteFixLength;
                     }
                 }
                 

@@ -130,19 +130,19 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
         protected override void SetFunctionData()
         {
             int start = 0; // start index
-            byte[] dummy;
+            byte[] validAr;
 
             if (IsStartIndAndLengthFail(start, VALID_LENGTH))
             {
                 return; // Message is set in method IsStartIndAndLengthFail.
             }
-            dummy = new byte[VALID_LENGTH];
+            validAr = new byte[VALID_LENGTH];
 
             for (int i = 0; i < VALID_LENGTH; i++)
             {
-                dummy[i] = functionData[start + i];
+                validAr[i] = functionData[start + i];
             }
-            valid = ByteTimeStampToDateTime(dummy);
+            valid = ByteTimeStampToDateTime(validAr);
             start += VALID_LENGTH;
 
             //number of entries in the following field
@@ -195,7 +195,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             System.DateTime dat;
             // The buffer is reused for every entry, so ByteTimeStampToDateTime must not keep a
             // reference to it.
-            byte[] dummy2 = new byte[VALID_LENGTH];
+            byte[] stopDateAr = new byte[VALID_LENGTH];
             for (int i = 0; i < this.blkListCount; i++)
             {
                 pId = new LegicPrimeUid(functionData[start + i * single2],
@@ -205,9 +205,9 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
 
                 for (int j = 0; j < VALID_LENGTH; j++)
                 {
-                    dummy2[j] = functionData[start + i * single2 + LegicPrimeUid.LengthUid + j];
+                    stopDateAr[j] = functionData[start + i * single2 + LegicPrimeUid.LengthUid + j];
                 }
-                dat = ByteTimeStampToDateTime(dummy2);
+                dat = ByteTimeStampToDateTime(stopDateAr);
 
                 this.blkList[i] = new BlackListMedium(pId, dat);
             }

@@ -95,18 +95,18 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
         protected override void SetFunctionData()
         {
             int start = 0; // start index
-            byte[] dummy;
+            byte[] validAr;
 
             if (IsStartIndAndLengthFail(start, VALID_LENGTH))
             {
                 return; // Message is set in method IsStartIndAndLengthFail.
             }
-            dummy = new byte[VALID_LENGTH];
+            validAr = new byte[VALID_LENGTH];
             for (int i = 0; i < VALID_LENGTH; i++)
             {
-                dummy[i] = functionData[start + i];
+                validAr[i] = functionData[start + i];
             }
-            valid = ByteTimeStampToDateTime(dummy);
+            valid = ByteTimeStampToDateTime(validAr);
             start += VALID_LENGTH;
 
             //list count[entries]

@@ -47,12 +47,12 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             {
                 return; // Message is set in method IsStartIndAndLengthFail.
             }
-            byte[] dummy = new byte[VALID_LENGTH];
+            byte[] validAr = new byte[VALID_LENGTH];
             for (int i = 0; i < VALID_LENGTH; i++)
             {
-                dummy[i] = functionData[i];
+                validAr[i] = functionData[i];
             }
-            this.valid = ByteTimeStampToDateTime(dummy);
+            this.valid = ByteTimeStampToDateTime(validAr);
             this.replUid = new LegicPrimeUid(functionData[VALID_LENGTH],
                                              functionData[VALID_LENGTH + 1],
                                              functionData[VALID_LENGTH + 2],

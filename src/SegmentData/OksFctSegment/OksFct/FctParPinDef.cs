@@ -66,7 +66,7 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
         protected override void SetFunctionData()
         {
             int start = 0; // start index
-            byte[] dummy;
+            byte[] pinAr;
 
 
             // The length check sets the fail message itself, and on failure the previous PIN stays
@@ -75,13 +75,13 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             {
                 return; // Message is set in method IsStartIndAndLengthFail.
             }
-            dummy = new byte[PIN_LENGTH];
+            pinAr = new byte[PIN_LENGTH];
 
             for (int i = 0; i < PIN_LENGTH; i++)
             {
-                dummy[i] = functionData[start + i];
+                pinAr[i] = functionData[start + i];
             }
-            this.pin = dummy;
+            this.pin = pinAr;
 
             start += PIN_LENGTH;
         }
