@@ -14,8 +14,8 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.LegicCmd
         protected byte[] txpSelection = new byte[] { 16, 4, 0, 0, 0, 0 };
 
         // Index
-        protected const int TXP_RFID_TYPE = 2; //TXP_RFID_TYPE
-        protected const int UID_LNG = 3;
+        protected const int IND_TXP_RFID_TYPE = 2; //TXP_RFID_TYPE
+        protected const int IND_UID_LNG = 3;
 
         internal CmdSelectTxp()
             : base()
@@ -42,10 +42,10 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.LegicCmd
         {
             // Length 4 gives 4 + 2 = 6, not below 6, so the default frame is copied. With a 7-byte
             // UID the selection has 9 bytes and legAr = 8 + 9 - 6 = 11, giving a 12-byte frame.
-            if (cmdBytes[UID_LNG] + 2 < txpSelection.Length)
+            if (cmdBytes[IND_UID_LNG] + 2 < txpSelection.Length)
             {
                 int legAr = cmdBytes[0] +
-                    txpSelection.Length - (cmdBytes[UID_LNG] + 2);
+                    txpSelection.Length - (cmdBytes[IND_UID_LNG] + 2);
                 dataAr = new byte[legAr +1] ;
                 dataAr[0] = (byte)legAr;
                 dataAr[1] = cmdBytes[1];
@@ -59,7 +59,7 @@ namespace Symelor.Kem.KemSegment.LegicCommandCtr.LegicCmd
             // bytes.
             dataAr = ArrayHnd.InsertCopyFromCount(
                 dataAr, 
-                TXP_RFID_TYPE, 
+                IND_TXP_RFID_TYPE, 
                 txpSelection,
                 0,
                 txpSelection.Length);

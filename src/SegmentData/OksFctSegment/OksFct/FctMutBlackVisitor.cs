@@ -153,8 +153,8 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             // The actuator count comes first in the data, before the blacklist, which is the
             // reverse order of the Set parameters.
             this.actListCount = functionData[start];
-            int single = LegicPrimeUid.LengthUid;
-            this.actListLength = this.actListCount * single;
+            int actUidLength = LegicPrimeUid.LengthUid;
+            this.actListLength = this.actListCount * actUidLength;
             start += 1;
 
             //list [4]
@@ -165,10 +165,10 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             this.actList = new LegicPrimeUid[this.actListCount];
             for (int i = 0; i < this.actListCount; i++)
             {
-                this.actList[i] = new LegicPrimeUid(functionData[start + i * single],
-                                                    functionData[start + i * single + 1],
-                                                    functionData[start + i * single + 2],
-                                                    functionData[start + i * single + 3]);
+                this.actList[i] = new LegicPrimeUid(functionData[start + i * actUidLength],
+                                                    functionData[start + i * actUidLength + 1],
+                                                    functionData[start + i * actUidLength + 2],
+                                                    functionData[start + i * actUidLength + 3]);
             }
             start += this.actListLength;
 
@@ -179,8 +179,8 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             }
             // The blacklist count sits at 5 + actListLength; with 2 actuators that is offset 13.
             this.blkListCount = functionData[start];
-            int single2 = BlackListMedium.LengthBlackListMedium;
-            this.blkListLength = this.blkListCount * single2;
+            int blkUidLength = BlackListMedium.LengthBlackListMedium;
+            this.blkListLength = this.blkListCount * blkUidLength;
             start += 1;
 
             //list [8x8=8x(uid+dat)]
@@ -198,14 +198,14 @@ namespace Symelor.Kem.KemSegment.SegmentData.OksFctSegment.OksFct
             byte[] stopDateAr = new byte[VALID_LENGTH];
             for (int i = 0; i < this.blkListCount; i++)
             {
-                pId = new LegicPrimeUid(functionData[start + i * single2],
-                                        functionData[start + i * single2 + 1],
-                                        functionData[start + i * single2 + 2],
-                                        functionData[start + i * single2 + 3]);
+                pId = new LegicPrimeUid(functionData[start + i * blkUidLength],
+                                        functionData[start + i * blkUidLength + 1],
+                                        functionData[start + i * blkUidLength + 2],
+                                        functionData[start + i * blkUidLength + 3]);
 
                 for (int j = 0; j < VALID_LENGTH; j++)
                 {
-                    stopDateAr[j] = functionData[start + i * single2 + LegicPrimeUid.LengthUid + j];
+                    stopDateAr[j] = functionData[start + i * blkUidLength + LegicPrimeUid.LengthUid + j];
                 }
                 dat = ByteTimeStampToDateTime(stopDateAr);
 
